@@ -477,6 +477,7 @@ namespace ChangeIpLib
                 ChangeIPService.OtherConfig.Router.UserName = this.txt_CIP_Router_UserName.Text;
                 ChangeIPService.OtherConfig.Router.Password = this.txt_CIP_Router_Password.Password;
                 ChangeIPService.OtherConfig.Router.Address = this.txt_CIP_Router_IP.Text;
+                ChangeIPService.OtherConfig.Router.Wan = Convert.ToInt32(this.txt_Wan.Text);
 
                 //91配置
                 ChangeIPService.OtherConfig._91VPN.ProgramPath = this.txt_CIP_91_AppPath.Text;
