@@ -63,14 +63,14 @@ namespace ChangeIpLib
             string login = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
             foreach (string line in script.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string request_line = line.Trim();
-                if (request_line.Length == 0)
+                string requestLine = line.Trim();
+                if (requestLine.Length == 0)
                 {
                     continue;
                 }
                 try
                 {
-                    string[] parts = request_line.Replace("{wan}", wan.ToString()).Replace("{user}", user).Replace("{password}", password).Split(new char[] { ' ' }, 3);
+                    string[] parts = requestLine.Replace("{wan}", wan.ToString()).Replace("{user}", user).Replace("{password}", password).Split(new char[] { ' ' }, 3);
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + ip + parts[1]);
                     request.Method = parts[0];
                     request.Timeout = 5000;
