@@ -50,6 +50,8 @@ namespace Tests
         {
             byte[] bin = ExImage.ImageToBin(Sample());
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { bin[0], bin[1], bin[2], bin[3] });
+            // The bytes end with the IEND chunk's CRC, with no padding after it.
+            Assert.Equal(new byte[] { 0xAE, 0x42, 0x60, 0x82 }, new[] { bin[bin.Length - 4], bin[bin.Length - 3], bin[bin.Length - 2], bin[bin.Length - 1] });
             Bitmap back = ExImage.BinToImage(bin);
             Assert.Equal(new Size(100, 50), back.Size);
             Assert.Equal(Color.Red.ToArgb(), back.GetPixel(10, 5).ToArgb());
@@ -61,11 +63,19 @@ namespace Tests
         {
             byte[] jpeg = ExImage.ImageToByte(Sample());
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpeg[0], jpeg[1] });
+            // The bytes end with the JPEG end marker, with no padding after it.
+            byte[] large = ExImage.ImageToByte(new Bitmap(3000, 3000));
+            Assert.Equal(new byte[] { 0xFF, 0xD9 }, new[] { large[large.Length - 2], large[large.Length - 1] });
             Assert.Equal(new Size(100, 50), ExImage.ByteToImage(jpeg).Size);
 
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, jpeg);
             Assert.Equal(jpeg, ExImage.ImageToByte(path));
+            // A file that another program holds open for reading only can still be read.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(jpeg, ExImage.ImageToByte(path));
+            }
             File.Delete(path);
             Assert.Null(ExImage.ImageToByte(path));
         }
@@ -123,8 +133,8 @@ namespace Tests
         public void ResponseHeaders_GiveTheCookieHeaderForAUrl()
         {
             WinHttpCookieCollection cookies = new WinHttpCookieCollection();
-            cookies.AddCookieByResponseHeaders("HTTP/1.1 200 OK\r\nSet-Cookie: sid=abc; Path=/; HttpOnly\r\nSet-Cookie: lang=zh\r\n");
-            Assert.Equal("sid=abc; lang=zh", cookies.GetCookies("http://anything.test/page"));
+            cookies.AddCookieByResponseHeaders("HTTP/1.1 200 OK\r\nSet-Cookie: sid=abc; Path=/; HttpOnly\r\nSet-Cookie: lang=zh\r\nSet-Cookie: token=xyz; Max-Age=3600; SameSite=Lax\r\n");
+            Assert.Equal("sid=abc; lang=zh; token=xyz", cookies.GetCookies("http://anything.test/page"));
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace quaravel.WeChat.Core.Util
                     {
                         Image.Save(ms, Image.RawFormat);
                     }
-                    return ms.GetBuffer();
+                    return ms.ToArray();
                 }
             }
             catch
@@ -154,9 +154,9 @@ namespace quaravel.WeChat.Core.Util
                     using (System.Drawing.Image image = System.Drawing.Image.FromStream(ms))
                     {
                         // The cast fails for non-bitmap images such as metafiles, which then
-                        // return null. A clone is returned because the stream and the decoded
-                        // image are disposed on exit.
-                        return (Bitmap)image.Clone();
+                        // return null. A copy of the pixels is returned because the stream and the
+                        // decoded image are disposed on exit, and a clone may still read the stream.
+                        return new Bitmap((Bitmap)image);
                     }
                 }
             }
@@ -177,7 +177,7 @@ namespace quaravel.WeChat.Core.Util
                 // This is always JPEG, so transparency is lost and the result is lossy whatever
                 // the source format.
                 Image.Save(ms, ImageFormat.Jpeg);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
             catch
             {
@@ -192,7 +192,7 @@ namespace quaravel.WeChat.Core.Util
         {
             try
             {
-                FileStream fs = new FileStream(ImagePath, FileMode.Open);
+                FileStream fs = new FileStream(ImagePath, FileMode.Open, FileAccess.Read);
                 byte[] byData = new byte[fs.Length];
                 fs.Read(byData, 0, byData.Length);
                 fs.Close();

@@ -99,14 +99,15 @@ namespace quaravel.WeChat.Core.Util
                 GDI32.SelectObject(HDC_MemIMG, HdcMemBefore);
 
                 //释放资源
-                GDI32.DeleteDC(HDC_Window);
+                User32.ReleaseDC(HWND, HDC_Window);
                 GDI32.DeleteDC(HDC_MemIMG);
                 GDI32.DeleteObject(HdcMemObj);
 
                 //仅取客户区
                 if (!ContainsBorder)
                 {
-                    screenshot = ExImage.GetPart(screenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
+                    using (Bitmap FullScreenshot = screenshot)
+                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
                 }
             }
             return screenshot;
@@ -182,7 +183,8 @@ namespace quaravel.WeChat.Core.Util
                 if (!ContainsBorder)
                 {
                     // Uses the same client-area offset as ScreenshotWindow.
-                    screenshot = ExImage.GetPart(screenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
+                    using (Bitmap FullScreenshot = screenshot)
+                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
                 }
             }
             return screenshot;

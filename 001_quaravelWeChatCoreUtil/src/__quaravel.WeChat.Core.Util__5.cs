@@ -29,16 +29,18 @@ namespace quaravel.WeChat.Core.Util
         {
             // Reading Status throws if no service of that name exists. Only a running service is
             // stopped; other states are left alone.
-            ServiceController sc = new ServiceController(name);
-            if (sc.Status == ServiceControllerStatus.Running)
+            using (ServiceController sc = new ServiceController(name))
             {
-                sc.Stop();
-                // Waiting throws a timeout exception if the service has not stopped within 10
-                // seconds.
-                if (!noWait)
+                if (sc.Status == ServiceControllerStatus.Running)
                 {
-                    //等待10秒等待服务终止
-                    sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                    sc.Stop();
+                    // Waiting throws a timeout exception if the service has not stopped within 10
+                    // seconds.
+                    if (!noWait)
+                    {
+                        //等待10秒等待服务终止
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+                    }
                 }
             }
         }

@@ -81,8 +81,8 @@ namespace quaravel.WeChat.Core.Util
                         DateTime Expires = DateTime.MaxValue;
                         foreach (Match CookieMatch in CookieRegex.Matches(CookieHeader))
                         {
-                            // Domain, Path and Expires are attributes. Any other pair sets the
-                            // name and value, so the last such pair in the header wins.
+                            // Domain, Path and Expires are attributes. The first other pair is the
+                            // name and value; later ones, such as Max-Age or SameSite, are ignored.
                             switch (CookieMatch.Groups[1].Value.ToUpper())
                             {
                                 // A leading dot is dropped, so .example.com is stored as
@@ -102,7 +102,7 @@ namespace quaravel.WeChat.Core.Util
                                             Expires = DateTime.MaxValue; break;
                                         }
                                     }
-                                default: Name = CookieMatch.Groups[1].Value; Value = CookieMatch.Groups[2].Value; break;
+                                default: if (Name == "") { Name = CookieMatch.Groups[1].Value; Value = CookieMatch.Groups[2].Value; } break;
                             }
                         }
                         AddCookie(new WinHttpCookie()

@@ -114,7 +114,9 @@ namespace ChangeIpLib
                 this.txt_CIP_91_UserName.Text = ChangeIPService.OtherConfig._91VPN.UserName;
                 this.txt_CIP_91_Password.Password = ChangeIPService.OtherConfig._91VPN.Password;
 
-                this.cmb_CIP_91_Country.ItemsSource = null;
+                // Until a login fills the list, it holds only the saved country, so that country is
+                // shown and saved again.
+                this.cmb_CIP_91_Country.ItemsSource = new string[] { ChangeIPService.OtherConfig._91VPN.Country };
                 foreach (string item in this.cmb_CIP_91_Country.Items)
                 {
                     if (item == ChangeIPService.OtherConfig._91VPN.Country)
@@ -312,8 +314,8 @@ namespace ChangeIpLib
             Regex r = new Regex(@"^(((1?\d?\d|(2([0-4]\d|5[0-5])))\.){3}(1?\d?\d|(2([0-4]\d|5[0-5]))))$");
             this.btn_CIP_Router_Test.IsEnabled = false;
             if (this.cmb_CIP_Router_Mod.SelectedIndex > -1
-                && !string.IsNullOrWhiteSpace(this.txt_CIP_Router_UserName.Text)
-                && !string.IsNullOrWhiteSpace(this.txt_CIP_Router_Password.Password)
+                && (this.txt_CIP_Router_UserName.IsReadOnly || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_UserName.Text))
+                && (this.txt_CIP_Router_Password.Visibility != Visibility.Visible || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_Password.Password))
                 && !string.IsNullOrWhiteSpace(this.txt_CIP_Router_IP.Text)
                 && r.IsMatch(this.txt_CIP_Router_IP.Text))
             {
