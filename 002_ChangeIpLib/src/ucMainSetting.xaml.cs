@@ -313,9 +313,10 @@ namespace ChangeIpLib
         {
             Regex r = new Regex(@"^(((1?\d?\d|(2([0-4]\d|5[0-5])))\.){3}(1?\d?\d|(2([0-4]\d|5[0-5]))))$");
             this.btn_CIP_Router_Test.IsEnabled = false;
+            RouterChangeIPComboBoxBind item = this.cmb_CIP_Router_Mod.SelectedItem as RouterChangeIPComboBoxBind;
             if (this.cmb_CIP_Router_Mod.SelectedIndex > -1
-                && (this.txt_CIP_Router_UserName.IsReadOnly || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_UserName.Text))
-                && (this.txt_CIP_Router_Password.Visibility != Visibility.Visible || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_Password.Password))
+                && (!item.item.HaveUserName || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_UserName.Text))
+                && (!item.item.HavePassword || !string.IsNullOrWhiteSpace(this.txt_CIP_Router_Password.Password))
                 && !string.IsNullOrWhiteSpace(this.txt_CIP_Router_IP.Text)
                 && r.IsMatch(this.txt_CIP_Router_IP.Text))
             {
