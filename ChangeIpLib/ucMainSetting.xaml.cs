@@ -19,7 +19,7 @@ namespace ChangeIpLib
         /// <summary>
         /// While true, RefAll returns without doing anything.
         /// </summary>
-        private bool LookRef = false;
+        private bool LockRef = false;
         /// <summary>
         /// Index 0 means no city restriction and is the default selection. Matching against the
         /// saved server is exact, so entries with a leading space only match a saved value that has
@@ -136,7 +136,7 @@ namespace ChangeIpLib
                     }
                 }
 
-                LookRef = false;
+                LockRef = false;
                 RefAll(); //设置切换时的控件默认可用性
             }
             catch (Exception ex)
@@ -261,7 +261,7 @@ namespace ChangeIpLib
         /// </summary>
         private void RefAll()
         {
-            if (LookRef) return;
+            if (LockRef) return;
             bool b = true;
             this.txt_CIP_LoginNumber.IsEnabled = b;
             this.tab_CIP_SettingTab.IsEnabled = b;
@@ -446,7 +446,7 @@ namespace ChangeIpLib
             {
                 // OtherConfig is replaced by a fresh default object and every control is
                 // repopulated from it. The handlers attached in the constructor fire during this.
-                LookRef = true;
+                LockRef = true;
                 //恢复配置
                 ChangeIPService.OtherConfig = new ChangeIPOtherConfig();
                 InitControls();

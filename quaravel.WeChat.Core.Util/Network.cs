@@ -18,11 +18,11 @@ namespace quaravel.WeChat.Core.Util
         {
             try
             {
-                HttpWebRequest myrq = (HttpWebRequest)WebRequest.Create(Url);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
                 // The timeout is in milliseconds, so 10 seconds becomes 10000.
-                myrq.Timeout = TimeOut * 1000;
-                HttpWebResponse myrp = (HttpWebResponse)myrq.GetResponse();
-                using (StreamReader sr = new StreamReader(myrp.GetResponseStream(), Coding))
+                request.Timeout = TimeOut * 1000;
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (StreamReader sr = new StreamReader(response.GetResponseStream(), Coding))
                 {
                     return sr.ReadToEnd();
                 }

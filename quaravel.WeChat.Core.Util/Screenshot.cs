@@ -76,12 +76,12 @@ namespace quaravel.WeChat.Core.Util
             Bitmap screenshot = null;
             if (User32.IsWindow(HWND))
             {
-                RECT Rectangle;
-                User32.GetWindowRect(HWND, out Rectangle);
-                Size WindowSize = new Size(Rectangle.Right - Rectangle.Left, Rectangle.Bottom - Rectangle.Top);
-                RECT Rectangle2;
-                User32.GetClientRect(HWND, out Rectangle2);
-                Size ClientSize = new Size(Rectangle2.Right - Rectangle2.Left, Rectangle2.Bottom - Rectangle2.Top);
+                RECT WindowRect;
+                User32.GetWindowRect(HWND, out WindowRect);
+                Size WindowSize = new Size(WindowRect.Right - WindowRect.Left, WindowRect.Bottom - WindowRect.Top);
+                RECT ClientRect;
+                User32.GetClientRect(HWND, out ClientRect);
+                Size ClientSize = new Size(ClientRect.Right - ClientRect.Left, ClientRect.Bottom - ClientRect.Top);
                 POINTAPI pt = new POINTAPI();
                 // pt starts at 0,0, so this yields the client area's screen origin. Subtracting
                 // the window's left and top gives the frame offset, e.g. 108 - 100 = 8.
@@ -107,7 +107,7 @@ namespace quaravel.WeChat.Core.Util
                 if (!ContainsBorder)
                 {
                     using (Bitmap FullScreenshot = screenshot)
-                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
+                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - WindowRect.Left, pt.Y - WindowRect.Top, ClientSize.Width, ClientSize.Height);
                 }
             }
             return screenshot;
@@ -153,12 +153,12 @@ namespace quaravel.WeChat.Core.Util
                 // 5 is SW_SHOW, which shows the window at its current size and position.
                 User32.ShowWindow(HWND, 5);
 
-                RECT Rectangle;
-                User32.GetWindowRect(HWND, out Rectangle);
-                Size WindowSize = new Size(Rectangle.Right - Rectangle.Left, Rectangle.Bottom - Rectangle.Top);
-                RECT Rectangle2;
-                User32.GetClientRect(HWND, out Rectangle2);
-                Size ClientSize = new Size(Rectangle2.Right - Rectangle2.Left, Rectangle2.Bottom - Rectangle2.Top);
+                RECT WindowRect;
+                User32.GetWindowRect(HWND, out WindowRect);
+                Size WindowSize = new Size(WindowRect.Right - WindowRect.Left, WindowRect.Bottom - WindowRect.Top);
+                RECT ClientRect;
+                User32.GetClientRect(HWND, out ClientRect);
+                Size ClientSize = new Size(ClientRect.Right - ClientRect.Left, ClientRect.Bottom - ClientRect.Top);
                 POINTAPI pt = new POINTAPI();
                 User32.ClientToScreen(HWND, ref pt);
 
@@ -169,7 +169,7 @@ namespace quaravel.WeChat.Core.Util
                 IntPtr HdcMemObj = GDI32.CreateCompatibleBitmap(HDC_Window, WindowSize.Width, WindowSize.Height);
                 IntPtr HdcMemBefore = GDI32.SelectObject(HDC_MemIMG, HdcMemObj);
                 //SRCCOPY | CAPTUREBLT
-                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, Rectangle.Left, Rectangle.Top, 0x40CC0020);
+                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, WindowRect.Left, WindowRect.Top, 0x40CC0020);
                 screenshot = Bitmap.FromHbitmap(HdcMemObj);
                 GDI32.SelectObject(HDC_MemIMG, HdcMemBefore);
 
@@ -184,7 +184,7 @@ namespace quaravel.WeChat.Core.Util
                 {
                     // Uses the same client-area offset as ScreenshotWindow.
                     using (Bitmap FullScreenshot = screenshot)
-                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - Rectangle.Left, pt.Y - Rectangle.Top, ClientSize.Width, ClientSize.Height);
+                        screenshot = ExImage.GetPart(FullScreenshot, pt.X - WindowRect.Left, pt.Y - WindowRect.Top, ClientSize.Width, ClientSize.Height);
                 }
             }
             return screenshot;

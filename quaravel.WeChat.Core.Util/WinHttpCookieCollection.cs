@@ -174,7 +174,7 @@ namespace quaravel.WeChat.Core.Util
         /// <returns>Cookie</returns>
         public string GetCookies(string URL)
         {
-            List<string> _CookieList = new List<string>();
+            List<string> CookieList = new List<string>();
             URL = URL.ToLower();
             if (URL.StartsWith("http://")) URL = URL.Substring(7);
             else if (URL.StartsWith("https://")) URL = URL.Substring(8);
@@ -203,14 +203,14 @@ namespace quaravel.WeChat.Core.Util
                             // The path test is a plain prefix match, so /ab also matches /abc.
                             if (CookieItem.Path == "/" || Path.StartsWith(CookieItem.Path))
                             {
-                                _CookieList.Add(string.Format("{0}={1}", CookieItem.Name, CookieItem.Value));
+                                CookieList.Add(string.Format("{0}={1}", CookieItem.Name, CookieItem.Value));
                             }
                         }
                     }
                 }
             }
             // Returns the name=value pairs joined by "; ", or an empty string when none match.
-            return string.Join("; ", _CookieList.ToArray());
+            return string.Join("; ", CookieList.ToArray());
         }
     }
 }
