@@ -262,9 +262,8 @@ namespace ChangeIpLib
         private void RefAll()
         {
             if (LockRef) return;
-            bool b = true;
-            this.txt_CIP_LoginNumber.IsEnabled = b;
-            this.tab_CIP_SettingTab.IsEnabled = b;
+            this.txt_CIP_LoginNumber.IsEnabled = true;
+            this.tab_CIP_SettingTab.IsEnabled = true;
             // Repeats the mode-to-tab mapping of the cmb_CIP_ChangeMod handler, because that
             // handler is not attached yet when InitControls first runs.
             switch (((SelectedItemBindEnum<EnumerationChangeIPMod>)(this.cmb_CIP_ChangeMod.SelectedItem)).SelectedEnum)
@@ -325,7 +324,7 @@ namespace ChangeIpLib
                 RouterChangeIPStatus status = RouterChangeIPStatus.Error;
                 try
                 {
-                    status = RouterChangeIP2.ChangeIP(((RouterChangeIPComboBoxBind)this.cmb_CIP_Router_Mod.SelectedItem).item.Script.Script, this.txt_CIP_Router_IP.Text, Convert.ToInt32(this.txt_Wan.Text), this.txt_CIP_Router_UserName.Text, this.txt_CIP_Router_Password.Password);
+                    status = RouterChangeIP2.ChangeIP(item.item.Script.Script, this.txt_CIP_Router_IP.Text, Convert.ToInt32(this.txt_Wan.Text), this.txt_CIP_Router_UserName.Text, this.txt_CIP_Router_Password.Password);
                 }
                 catch (Exception ex)
                 {
@@ -497,7 +496,7 @@ namespace ChangeIpLib
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message.ToString());
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
         #endregion

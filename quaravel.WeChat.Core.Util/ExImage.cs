@@ -97,8 +97,7 @@ namespace quaravel.WeChat.Core.Util
                     Height = SourceImage.Height - StartY;
                 }
                 Rectangle cropArea = new Rectangle(StartX, StartY, Width, Height);
-                Bitmap bmpOut = SourceImage.Clone(cropArea, SourceImage.PixelFormat);
-                return bmpOut;
+                return SourceImage.Clone(cropArea, SourceImage.PixelFormat);
             }
             catch
             {

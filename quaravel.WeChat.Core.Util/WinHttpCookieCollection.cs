@@ -193,7 +193,7 @@ namespace quaravel.WeChat.Core.Util
             }
             foreach (WinHttpDomain DomainItem in DomainList)
             {
-                if (DomainItem.Domain == "*" || DomainItem.Domain == Domain || Domain.EndsWith(("." + DomainItem.Domain)))
+                if (DomainItem.Domain == "*" || DomainItem.Domain == Domain || Domain.EndsWith("." + DomainItem.Domain))
                 {
                     foreach (WinHttpCookie CookieItem in DomainItem.Cookies)
                     {
