@@ -91,8 +91,7 @@ namespace quaravel.WeChat.Core.Util
                 IntPtr HDC_MemIMG = GDI32.CreateCompatibleDC(HDC_Window);
                 IntPtr HdcMemObj = GDI32.CreateCompatibleBitmap(HDC_Window, WindowSize.Width, WindowSize.Height);
                 IntPtr HdcMemBefore = GDI32.SelectObject(HDC_MemIMG, HdcMemObj);
-                //SRCCOPY | CAPTUREBLT
-                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, 0, 0, 0x40CC0020);
+                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, 0, 0, CopyPixelOperation.SourceCopy | CopyPixelOperation.CaptureBlt);
                 screenshot = Bitmap.FromHbitmap(HdcMemObj);
                 // The previous object is selected back before the bitmap is deleted. FromHbitmap
                 // has already made its own copy.
@@ -143,7 +142,7 @@ namespace quaravel.WeChat.Core.Util
                 if (MoveZ)
                 {
                     //设置至顶 (SWP_NOSIZE | SWP_NOMOVE | SWP_NOACTIVATE | SWP_SHOWWINDOW)
-                    User32.SetWindowPos(HWND, ((IntPtr)User32.GetNextWindow(User32.GetForegroundWindow(), 3)).ToInt32(), 0, 0, 0, 0, 0x53);
+                    User32.SetWindowPos(HWND, User32.GetNextWindow(User32.GetForegroundWindow(), 3).ToInt32(), 0, 0, 0, 0, 0x53);
                 }
                 else
                 {
@@ -168,8 +167,7 @@ namespace quaravel.WeChat.Core.Util
                 IntPtr HDC_MemIMG = GDI32.CreateCompatibleDC(HDC_Window);
                 IntPtr HdcMemObj = GDI32.CreateCompatibleBitmap(HDC_Window, WindowSize.Width, WindowSize.Height);
                 IntPtr HdcMemBefore = GDI32.SelectObject(HDC_MemIMG, HdcMemObj);
-                //SRCCOPY | CAPTUREBLT
-                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, WindowRect.Left, WindowRect.Top, 0x40CC0020);
+                GDI32.BitBlt(HDC_MemIMG, 0, 0, WindowSize.Width, WindowSize.Height, HDC_Window, WindowRect.Left, WindowRect.Top, CopyPixelOperation.SourceCopy | CopyPixelOperation.CaptureBlt);
                 screenshot = Bitmap.FromHbitmap(HdcMemObj);
                 GDI32.SelectObject(HDC_MemIMG, HdcMemBefore);
 
